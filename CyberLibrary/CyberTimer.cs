@@ -21,6 +21,7 @@ namespace CyberLibrary
 		/// </summary>
 		public void Timer()
 		{
+			// 最初の呼び出しから計る
 			watch.Start();
 			double now = watch.Elapsed.TotalSeconds;
 			frameTime = (float)(now - last);
