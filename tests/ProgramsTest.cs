@@ -157,6 +157,12 @@ namespace Cyber.Tests
 				p.Key(Keys.Space, true);
 				p.Run(2);
 				Assert.Equal(1000, distance(), 2);
+
+				// Girl.c3d is not here: Initialize fails after the device, and Main's using disposes the form.
+				Environment.CurrentDirectory = "..";
+				Form unloaded = (Form)Activator.CreateInstance(p.form.GetType());
+				Assert.Throws<TargetInvocationException>(() => unloaded.GetType().GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(unloaded, null));
+				unloaded.Dispose();
 			}
 		}
 
@@ -238,6 +244,9 @@ namespace Cyber.Tests
 				Thread.Sleep(10);
 				p.Run();
 				Assert.Equal(-200f, p["x"]);
+
+				// As when Initialize fails: no sprite or textures were made, and Main's using disposes the form.
+				((Form)Activator.CreateInstance(p.form.GetType())).Dispose();
 			}
 		}
 

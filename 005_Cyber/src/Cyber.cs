@@ -82,12 +82,12 @@ namespace Cyber
 
 			cyber3D.Dispose();
 
-			// Null when Initialize failed before the characters were loaded.
+			// Null, or holding nulls, when Initialize failed before the characters were loaded.
 			if(character != null)
 			{
 				foreach(CyberLibrary.Character chara in character)
 				{
-					chara.Dispose();
+					if(chara != null) chara.Dispose();
 				}
 			}
 		}

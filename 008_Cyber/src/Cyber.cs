@@ -83,18 +83,19 @@ namespace Cyber
 		///終了処理
 		protected override void Dispose(bool Disposing)
 		{
-			// Every resource here is disposed each time Dispose runs, and the form is disposed
-			// more than once: by Escape, by the explicit call, and by leaving the using block.
+			// Every resource that Initialize made is disposed each time Dispose runs, and the form is
+			// disposed more than once: by Escape, by the explicit call, and by leaving the using block.
+			// Those that a failed Initialize never made are still null.
 			base.Dispose(Disposing);
 
 			cyber3D.Dispose();
 
 			//スプライト
-			sprite.Dispose();
+			if(sprite != null) sprite.Dispose();
 
 			//テクスチャー
-			texture[0].Dispose();
-			texture[1].Dispose();
+			if(texture[0] != null) texture[0].Dispose();
+			if(texture[1] != null) texture[1].Dispose();
 		}
 
 		//---------------------------------------------------------------
