@@ -139,12 +139,12 @@ namespace Cyber
 
 			// Only a value of 1 triggers, so holding the key does not restart the animation every
 			// frame.
-			if(keySpace==1)
+			if(keySpace==(int)CyberInput.Input.Pressed)
 			{
 				character.SetAnimation(0,60,1,false);
 			}
 
-			if(keyReturn==1)
+			if(keyReturn==(int)CyberInput.Input.Pressed)
 			{
 				character.SetAnimation(60,100,1,false);
 			}

@@ -191,7 +191,7 @@ namespace Cyber
 			input.GetInputState(Key.Space,		ref keySpace);
 
 			// 入力に応じてシーン切り替え
-			if(keySpace == 1)
+			if(keySpace == (int)CyberLibrary.CyberInput.Input.Pressed)
 			{
 				// The new screen takes effect on the next frame, so this frame still draws the
 				// current view.
@@ -219,7 +219,7 @@ namespace Cyber
 			input.GetInputState(Key.Space,		ref keySpace);
 
 			// 入力に応じてシーン切り替え
-			if(keySpace == 1)
+			if(keySpace == (int)CyberLibrary.CyberInput.Input.Pressed)
 			{
 				ChangeScreen(MAIN_SCREEN);
 			}

@@ -143,11 +143,11 @@ namespace Cyber
             input.GetInputState(Key.LeftArrow, ref keyLeft);
 
             // Key states 1 and 3 count as held; Up wins over Down when both are pressed.
-            if (keyUp == 1 || keyUp == 3)
+            if (keyUp == (int)CyberInput.Input.Pressed || keyUp == (int)CyberInput.Input.Double)
             {
                 character.move.Z = -500f;
             }
-            else if (keyDown == 1 || keyDown == 3)
+            else if (keyDown == (int)CyberInput.Input.Pressed || keyDown == (int)CyberInput.Input.Double)
             {
                 character.move.Z = 500f;
             }
@@ -156,13 +156,13 @@ namespace Cyber
                 character.move.Z = 0f;
             }
 
-            if (keyLeft == 1 || keyLeft == 3)
+            if (keyLeft == (int)CyberInput.Input.Pressed || keyLeft == (int)CyberInput.Input.Double)
             {
                 // Turning is scaled by frame time, giving 150 degrees per second whatever the
                 // frame rate.
                 character.rotate.Y -= 150f * timer.frameTime;
             }
-            if (keyRight == 1 || keyRight == 3)
+            if (keyRight == (int)CyberInput.Input.Pressed || keyRight == (int)CyberInput.Input.Double)
             {
                 character.rotate.Y += 150f * timer.frameTime;
             }
