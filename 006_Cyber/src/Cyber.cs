@@ -196,10 +196,10 @@ namespace Cyber
 
       // Read after the hero's transform is set, so the knight faces this frame's position.
       Vector3 look = character.GetPos();
-      Vector3 pos1 = knight.GetPos();
-      rad = CyberExtension.GetDirRadian(pos1, look);
+      Vector3 knightPos = knight.GetPos();
+      rad = CyberExtension.GetDirRadian(knightPos, look);
       knight.transform = Matrix.RotationY(rad) * 
-                         Matrix.Translation(pos1);
+                         Matrix.Translation(knightPos);
 
       cyber3D.BeginScene();
 
