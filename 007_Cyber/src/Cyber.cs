@@ -204,7 +204,7 @@ namespace Cyber
             }
             // The forward step is applied before the rotation, so the knight walks 200 units per
             // second along its own facing, then is placed at its previous position.
-            knight.transform = Matrix.Translation((0f), (0f), -200f * timer.frameTime)
+            knight.transform = Matrix.Translation(0f, 0f, -200f * timer.frameTime)
                                 * Matrix.RotationY(Geometry.DegreeToRadian(knight.rotate.Y))
                                 * Matrix.Translation(knightPos);
 
