@@ -225,7 +225,7 @@ namespace Cyber
 
 			//---------------------------------------------------------------------------------
 			//スプライト描画START
-			sprite.Begin(0);
+			sprite.Begin(SpriteFlags.None);
 
 			//スプライト描画
 			sprite.Draw(texture[animation], new Rectangle(0, 0, 199, 150), new Vector3(0,0,0), new Vector3(x, 150, 0), Color.White); 
