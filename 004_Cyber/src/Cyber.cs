@@ -52,7 +52,7 @@ namespace Cyber
 			//入力の作成
 			input = new CyberInput(this);
 			//メッシュの読み込み
-			model.LoadMesh(cyber3D.device, "Model" + "\\", "Tonia.x");
+			model.LoadMesh(cyber3D.device, "Model\\", "Tonia.x");
 
 			return true;
 		}
